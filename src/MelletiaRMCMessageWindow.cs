@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class MelletiaRMCMessageWindow : MonoBehaviour
+{
+	void Start ()
+	{
+	
+	}
+	
+	void Update ()
+	{
+	
+	}
+}
