@@ -532,7 +532,7 @@ public class SaveDataManager : Singleton<SaveDataManager>
                 using (var cs = new CryptoStream(ms, t, CryptoStreamMode.Read))
                 {
                     byte[] buf = new byte[data.Length];
-                    cs.Read(buf, 0, buf.Length);
+                    cs.ReadAtLeast(buf, buf.Length, false);
                     json = Encoding.UTF8.GetString(buf).Trim('\0');
                 }
             }

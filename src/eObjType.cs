@@ -1,0 +1,9 @@
+/// <summary>
+/// 走行オブジェクトの種類
+/// </summary>
+public enum eObjType
+{
+	None,
+	Car,
+	Buffalo,
+}
