@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public static class CarResources
 {
-	static Dictionary<string, GameObject>		m_ResourceCache;
+	static Dictionary<string, GameObject>		m_ResourceCache = new Dictionary<string, GameObject>();
 
 	/// <summary>
 	/// リソースのロード

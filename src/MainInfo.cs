@@ -585,6 +585,7 @@ public class MainInfo {
 		saveData.SetAchievement(id,true);
 		int count = saveData.achieveCount;
 		count++;
+		saveData.achieveCount = count;
 
 		List<AchievementMast> list = MasterDBManager.GetAllAchievementAchieveMast();
 
@@ -595,8 +596,6 @@ public class MainInfo {
 				UnLockAchieve(list[i].achieveID);
 			}
 		}
-
-		saveData.achieveCount = count;
 	}
 
 	public void UseItemDoubleTip()
