@@ -163,10 +163,12 @@ namespace UnityEngine
 
         internal static void LoadScene(string name)
         {
+            string file = Path.Combine(BaseDir, "Scenes", name + ".json");
+            if (!File.Exists(file)) { Log("error: no scene " + name); return; }
             foreach (GameObject root in Roots.ToList())
                 if (!root.m_Kept) DestroyNow(root);
             Log("scene: " + name);
-            List<GameObject> built = Loader.LoadScene(Path.Combine(BaseDir, "Scenes", name + ".json"));
+            List<GameObject> built = Loader.LoadScene(file);
             foreach (GameObject go in built) Awaken(go);
         }
 

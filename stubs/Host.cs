@@ -46,8 +46,8 @@ namespace UnityEngine
         public static bool Click(string name)
         {
             EventSystem es = Object.FindObjectOfType<EventSystem>();
-            Button button = Engine.All(true).Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Button>())
-                .FirstOrDefault(b => b != null && b.enabled && (PathOf(b.gameObject) == name || PathOf(b.gameObject).EndsWith("/" + name)));
+            Button button = Engine.All(true).Where(g => g.activeInHierarchy && Ends(g, name)).Select(g => g.GetComponent<Button>())
+                .FirstOrDefault(b => b != null && b.enabled);
             if (button == null || (es != null && !es.enabled))
             {
                 Engine.Log("click: " + name + (button == null ? " not found" : " blocked"));
@@ -62,6 +62,18 @@ namespace UnityEngine
         {
             foreach (MonoBehaviour b in Engine.ActiveBehaviours()) Engine.Call(b, "OnApplicationPause", paused);
             Engine.Frame();
+        }
+
+        /// The first active object whose path ends with name.
+        public static GameObject Find(string name)
+        {
+            return Engine.All(true).FirstOrDefault(g => g.activeInHierarchy && Ends(g, name));
+        }
+
+        static bool Ends(GameObject go, string name)
+        {
+            string path = PathOf(go);
+            return path == name || path.EndsWith("/" + name);
         }
 
         public static string PathOf(GameObject go)

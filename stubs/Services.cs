@@ -4,6 +4,7 @@
 // rebuilt: sign-in succeeds once activated, ads are always ready and finish, RMC answers from its arguments.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace UnityEngine
@@ -18,7 +19,6 @@ namespace UnityEngine
         internal static bool s_Activated;
         internal static bool s_SignedIn;
         static readonly Dictionary<string, long> s_Best = new Dictionary<string, long>();
-        static string s_LastBoard = "";
 
         class LocalUser : ILocalUser
         {
@@ -34,7 +34,6 @@ namespace UnityEngine
 
         public static void ReportScore(long score, string board, Action<bool> callback)
         {
-            s_LastBoard = board;
             if (!s_Best.ContainsKey(board) || s_Best[board] < score) s_Best[board] = score;
             Engine.Log(string.Format("leaderboard: report {0} to {1}", score, board));
             callback(s_SignedIn);
@@ -42,8 +41,7 @@ namespace UnityEngine
 
         public static void ShowLeaderboardUI()
         {
-            s_Best.TryGetValue(s_LastBoard, out long best);
-            Engine.Log(string.Format("leaderboard: show {0} best {1}", s_LastBoard, best));
+            Engine.Log("leaderboard: show" + string.Concat(s_Best.Select(b => string.Format(" {0} best {1}", b.Key, b.Value))));
         }
     }
 
@@ -107,6 +105,7 @@ public class RMCManager
     {
         bool ok = !string.IsNullOrEmpty(url) && !string.IsNullOrEmpty(appID) && !string.IsNullOrEmpty(version);
         m_AppID = ok ? appID : null;
+        Engine.Log("rmc: app init " + (ok ? 10 : 11));
         return ok ? 10 : 11;
     }
 
