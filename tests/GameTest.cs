@@ -18,6 +18,15 @@ public abstract class GameTest : IDisposable
         Host.Start(null);
     }
 
+    /// Boots the game and runs until the title is up.
+    protected static void StartTitle()
+    {
+        Host.Start("Boot");
+        Host.Wait(0.1f);
+    }
+
+    protected static string TextAt(string path) { return Host.Find(path).GetComponent<UnityEngine.UI.Text>().text; }
+
     public void Dispose()
     {
         Host.Start(null);

@@ -5,11 +5,7 @@ using Xunit;
 
 public class TitleTests : GameTest
 {
-    public TitleTests()
-    {
-        Host.Start("Boot");
-        Host.Wait(0.1f);
-    }
+    public TitleTests() { StartTitle(); }
 
     static string Sprite(string path) { return Host.Find(path).GetComponent<Image>().sprite.name; }
 
