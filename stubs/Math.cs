@@ -145,5 +145,6 @@ namespace UnityEngine
         internal static System.Random s_Random = new System.Random();
         public static int Range(int min, int max) { return max <= min ? min : s_Random.Next(min, max); }
         public static float Range(float min, float max) { return min + (float)s_Random.NextDouble() * (max - min); }
+        public static void InitState(int seed) { s_Random = new System.Random(seed); }
     }
 }

@@ -5,22 +5,6 @@ using Xunit;
 /// per car 37-123 (three a car), achievements 124-133, combo 134-145, total cars 146-157.
 public class AchievementTests : GameTest
 {
-    /// A game in which the given number of cars of id 1 were opened, then a swing missed.
-    static MainInfo Game(int cars)
-    {
-        CarResources.PreloadAll();
-        var info = new MainInfo();
-        for (int i = 0; i < cars; i++)
-        {
-            CarControl car = new GameObject("car").AddComponent<CarControl>();
-            car.Create(1, 0.0f);
-            info.SuccessOpenCar(car);
-            info.AddCarCount(1);
-        }
-        info.MissSwing();
-        return info;
-    }
-
     [Fact]
     public void CountsUnlockTheirAchievementsOnceReached()
     {

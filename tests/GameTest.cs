@@ -18,6 +18,22 @@ public abstract class GameTest : IDisposable
         Host.Start(null);
     }
 
+    /// A game in which the given number of cars of id 1 were opened, then a swing missed.
+    protected static MainInfo Game(int cars)
+    {
+        CarResources.PreloadAll();
+        var info = new MainInfo();
+        for (int i = 0; i < cars; i++)
+        {
+            CarControl car = new GameObject("car").AddComponent<CarControl>();
+            car.Create(1, 0.0f);
+            info.SuccessOpenCar(car);
+            info.AddCarCount(1);
+        }
+        info.MissSwing();
+        return info;
+    }
+
     /// Boots the game and runs until the title is up.
     protected static void StartTitle()
     {
