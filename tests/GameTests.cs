@@ -25,7 +25,8 @@ public class GameTests : GameTest
     }
 
     static List<CarControl> Cars() { return Host.Find("CarManager").GetComponentsInChildren<CarControl>().Where(c => !c.GetOpen()).ToList(); }
-    static AnimalControl Buffalo() { return Host.Find("AnimalManager").GetComponentInChildren<AnimalControl>(); }
+    /// The buffalo still to reach the player, if any.
+    static AnimalControl Buffalo() { return Host.Find("AnimalManager").GetComponentsInChildren<AnimalControl>().FirstOrDefault(a => a.transform.position.x > 0.0f); }
     static bool InZone() { return Cars().Any(c => c.Collision(0.0f)); }
     static bool ResultShown() { return Host.Find("UI_Result") != null; }
 
@@ -111,5 +112,185 @@ public class GameTests : GameTest
         Assert.Equal(10.0f - frames / 60f - 2.8f, Info.m_Sec, 1);
         Frame();
         Assert.Equal(Info.GetSecRate(), Host.Find("TimerLayout/null/gauge").transform.localScale.x, 3);
+    }
+
+    /// Ends the game by time-out and runs until the result's finish animation is over.
+    static void TimeOut()
+    {
+        Info.SubSec(10.0f);
+        Assert.True(Until(ResultShown, 1));
+        Host.Wait(1.2f);
+    }
+
+    [Fact]
+    public void J19_BuffaloLetPastAddsTimeAndComboTappedEndsTheGame()
+    {
+        StartGame();
+        PlayUntil(() => Buffalo() != null);
+        Info.SubSec(5.0f);
+        float sec = Info.m_Sec;
+        uint combo = Info.ComboCont;
+        int frames = 0;
+        Assert.True(Until(() => { frames++; return Info.ComboCont == combo + 1; }, 5));
+        Assert.Equal(sec - frames / 60f + 4.0f, Info.m_Sec, 1);
+
+        PlayUntil(() => Buffalo() != null && Buffalo().transform.position.x < 2.5f);
+        Host.Tap();
+        Assert.True(Info.IsMiss);
+        Assert.Equal(1, Info.FinishCause);
+        Assert.Equal("crash", Host.Find("man_ono_model").GetComponent<Animator>().state);
+        Assert.Contains("sound: play se_swing_buff volume 1", Log);
+        Host.Wait(1.4f);
+        Assert.True(Camera.main.transform.position.x < -6.0f);
+        Assert.Equal("result_buffalo", Host.Find("ResultBuffalo/null/Image").GetComponent<UnityEngine.UI.Image>().sprite.name);
+    }
+
+    [Fact]
+    public void J20_LimousineStartsCutModeScoresOnEachTapAndLosesItsRoofs()
+    {
+        StartGame();
+        var manager = Host.Find("CarManager").GetComponent<CarManager>();
+        manager.CreateLimousineCar(30.0f, 0u, 9999u);
+        LimousineControl limo = Host.Find("CarManager").GetComponentInChildren<LimousineControl>();
+        Assert.True(Until(() => limo.Collision(0.0f) && !limo.HitCrazy(0.0f)));
+        Host.Tap();
+        Assert.Equal(100u, Info.Score);
+        Assert.Equal("atk", Host.Find("man_ono_model").GetComponent<Animator>().state);
+        Host.Tap();
+        Host.Tap();
+        Assert.Equal(100u + 130u + 160u, Info.Score);
+        Assert.True(Until(() => Host.Find("CarManager").GetComponentsInChildren<Rigidbody>().Count(r => r.name.StartsWith("car29_parts_")) >= 9, 5));
+        Assert.True(Until(() => limo.GetComponentsInChildren<Transform>().Any(t => t.name == "Driver"), 5));
+        Assert.True(Until(() => !InZone()));
+        Host.Tap();
+        Assert.Equal(0u, Info.ComboCont);
+    }
+
+    [Fact]
+    public void J21_J22_GameEndOffersTheContinueCoinAndContinueStartsAgain()
+    {
+        SaveDataManager.GetSaveData().ItemContinueCoin = 1u;
+        StartGame();
+        GameObject firstChar = Host.Find("Char");
+        Info.SubSec(10.0f);
+        Assert.True(Until(() => Host.Find("UI_Continue") != null, 1));
+        Assert.False(ResultShown());
+        Host.Click("null/ok");
+        Assert.Null(Host.Find("UI_Continue"));
+        Assert.Equal(0u, SaveDataManager.GetSaveData().ItemContinueCoin);
+        Assert.NotNull(Host.Find("UI_Start"));
+        Assert.True(firstChar == null);
+        Assert.NotNull(Host.Find("Char"));
+        Assert.True(Info.m_Sec > 9.9f);
+        Object.DestroyImmediate(SaveDataManager.GetInstance().gameObject);
+        Assert.Equal(0u, SaveDataManager.GetSaveData().ItemContinueCoin);
+
+        Assert.True(Until(() => Host.Find("UI_Start") == null));
+        Info.SubSec(10.0f);
+        Host.Wait(0.1f);
+        Assert.True(ResultShown());
+    }
+
+    [Fact]
+    public void J22_NoGoesToTheResult()
+    {
+        SaveDataManager.GetSaveData().ItemContinueCoin = 1u;
+        StartGame();
+        Info.SubSec(10.0f);
+        Assert.True(Until(() => Host.Find("UI_Continue") != null, 1));
+        Host.Click("null/no");
+        Host.Wait(0.1f);
+        Assert.True(ResultShown());
+        Assert.Equal(1u, SaveDataManager.GetSaveData().ItemContinueCoin);
+    }
+
+    [Fact]
+    public void J23_J24_ResultCountsRecordsTipsAndUsesTheItems()
+    {
+        SaveData save = SaveDataManager.GetSaveData();
+        save.PlayerTip = 100u;
+        save.ItemDoubleTip = 1u;
+        save.ItemPowerUp = 1u;
+        StartGame();
+        PlayUntil(() => Info.OpenCar >= 3);
+        uint score = Info.Score;
+        TimeOut();
+        Assert.Equal(1, save.playCount);
+        Assert.Equal(score, save.totalScore);
+        Assert.Equal(3u, save.TotalOpenCar);
+        Assert.Equal(3u, Enumerable.Range(1, 29).Aggregate(0u, (n, id) => n + save.GetCarCount(id)));
+        Assert.True(save.GetAchievement(1));
+        Assert.Equal(score.ToString("#,0"), TextAt("null/window/Text"));
+        Assert.NotNull(Host.Find("null/window/new"));
+        Assert.Equal("3", TextAt("null/window/car/Text_num"));
+        Assert.NotNull(Host.Find("null/window/car/new"));
+        Host.Wait(1.0f);
+        Assert.Equal((100 + 2 * score).ToString(), TextAt("null/coin/Text_num"));
+        Assert.Equal(0u, save.ItemDoubleTip);
+        Assert.Equal(0u, save.ItemPowerUp);
+        Assert.Contains("leaderboard: report " + score + " to YOUR_LEADERBOARD_ID", Log);
+        Assert.Contains("sound: play bgm_result volume 1", Log);
+        Assert.Null(Host.Find("ResultBuffalo/null/Image"));
+        Object.DestroyImmediate(SaveDataManager.GetInstance().gameObject);
+        Assert.Equal(100 + 2 * score, SaveDataManager.GetSaveData().PlayerTip);
+    }
+
+    [Fact]
+    public void J25_ResultButtonsOpenWindowsRetryAndGoBack()
+    {
+        StartGame();
+        TimeOut();
+        Host.Click("bottom/record");
+        Assert.NotNull(Host.Find("UI_Record"));
+        Host.Back();
+        Host.Click("bottom/shop");
+        Assert.NotNull(Host.Find("UI_Shop"));
+        Host.Back();
+        Host.Click("bottom/retry");
+        Assert.True(Until(() => Log.Count(l => l == "scene: Main") == 2, 2));
+        StartGame();
+        TimeOut();
+        Host.Click("bottom/back");
+        Assert.True(Until(() => Log[^1] == "scene: Title" || Log.Contains("scene: Title") && Log.LastIndexOf("scene: Title") > Log.LastIndexOf("scene: Main"), 2));
+    }
+
+    [Fact]
+    public void J26_EveryThirdPlayTheAdButtonGivesAnItemAndOpensTheShop()
+    {
+        SaveDataManager.GetSaveData().playCount = 2;
+        StartGame();
+        TimeOut();
+        Host.Click("Button04/ads");
+        Assert.Contains("ad: shown default", Log);
+        SaveData save = SaveDataManager.GetSaveData();
+        Assert.Equal(1u, save.ItemContinueCoin + save.ItemPowerUp + save.ItemDoubleTip);
+        Assert.Equal(0, save.playAdvertisement);
+        Assert.NotNull(Host.Find("UI_Shop"));
+        Assert.Null(Host.Find("Button04/ads"));
+    }
+
+    [Fact]
+    public void J26_NoAdButtonOnOtherPlays()
+    {
+        StartGame();
+        TimeOut();
+        Assert.Null(Host.Find("Button04/ads"));
+    }
+
+    [Fact]
+    public void J27_RmcSubmitReportsTheScoreAndItsWindowClosesOrOpensTheBrowser()
+    {
+        StartGame();
+        TimeOut();
+        Host.Click("RMCSubmit/RMCSubmitLayout/submit");
+        Assert.Contains("rmc: score 0 registered", Log);
+        Assert.Equal("Your score was registered", TextAt("msgwindow/null/window/Text"));
+        Host.Click("window/Button00");
+        Assert.Equal("url: memberbrowser://example_rmc", Log[^1]);
+        Host.Click("window/Button01");
+        Assert.Contains("ad: shown default", Log);
+        Host.Wait(0.6f);
+        Assert.Null(Host.Find("msgwindow"));
+        Assert.Null(Host.Find("RMCSubmit/RMCSubmitLayout/submit"));
     }
 }
