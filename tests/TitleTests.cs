@@ -35,6 +35,23 @@ public class TitleTests : GameTest
         Assert.NotNull(Host.Find("null_RT/start"));
     }
 
+    [Theory]
+    [InlineData("start")]
+    [InlineData("TitleLayout/bg")]
+    public void J3_StartBlocksTapsClosesTheBannerStopsMusicAndLoadsTheGame(string button)
+    {
+        Assert.True(Host.Click(button));
+        Assert.False(Host.Click("record"));
+        Assert.Null(Host.Find("UI_Record"));
+        Host.Wait(0.5f);
+        Assert.Null(Host.Find("RMCBanner/banner"));
+        Assert.Equal(1000, Object.FindObjectOfType<MelletiaRMCCanvas>().GetComponent<Canvas>().sortingOrder);
+        Assert.DoesNotContain("scene: Main", Log);
+        Host.Wait(0.2f);
+        Assert.Contains("sound: stop bgm_title", Log);
+        Assert.Equal("scene: Main", Log.Last(l => l.StartsWith("scene:")));
+    }
+
     [Fact]
     public void J4_SoundButtonMutesSwapsTheIconAndIsRestoredAtTheNextStart()
     {
