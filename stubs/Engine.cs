@@ -307,7 +307,7 @@ namespace UnityEngine
                 var list = new List<MemberInfo>();
                 for (Type b = t; b != null && b != typeof(object); b = b.BaseType)
                     foreach (FieldInfo f in b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (!f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))) list.Add(f);
+                        if (!f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))) list.Add(f);
                 return list;
             }
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization ms)

@@ -343,7 +343,7 @@ namespace UnityEngine
             for (; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly) continue;
                     bool engine = t.Assembly == typeof(Object).Assembly;
                     if (f.IsPublic || engine || f.IsDefined(typeof(SerializeField), false)) yield return f;
                 }
