@@ -199,7 +199,6 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1.0f;
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static int frameCount { get; private set; }
 
         internal static void Advance()
         {
@@ -207,9 +206,8 @@ namespace UnityEngine
             deltaTime = unscaledDeltaTime * timeScale;
             unscaledTime += unscaledDeltaTime;
             time += deltaTime;
-            frameCount++;
         }
-        internal static void Reset() { time = unscaledTime = deltaTime = 0.0f; frameCount = 0; timeScale = 1.0f; }
+        internal static void Reset() { time = unscaledTime = deltaTime = 0.0f; timeScale = 1.0f; }
     }
 
     public enum KeyCode { None = 0, Escape = 27 }

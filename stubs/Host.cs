@@ -76,7 +76,7 @@ namespace UnityEngine
             return path == name || path.EndsWith("/" + name);
         }
 
-        public static string PathOf(GameObject go)
+        static string PathOf(GameObject go)
         {
             Transform p = go.transform.parent;
             return p == null ? go.name : PathOf(p.gameObject) + "/" + go.name;

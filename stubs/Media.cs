@@ -92,8 +92,7 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public Color startColor;
-        public bool isPlaying = true;
-        public void Stop() { isPlaying = false; }
+        public void Stop() { }
     }
 
     public class Renderer : Component

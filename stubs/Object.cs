@@ -84,7 +84,6 @@ namespace UnityEngine
         [NonSerialized] internal int m_Order = Engine.NextOrder();
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false, true) { }
         internal GameObject(string name, bool rect, bool register)
         {
@@ -164,7 +163,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return m_GameObject; } }
         public virtual Transform transform { get { return m_GameObject.m_Transform; } }
         public override string name { get { return m_GameObject.name; } set { m_GameObject.name = value; } }
-        public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }

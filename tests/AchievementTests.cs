@@ -42,18 +42,19 @@ public class AchievementTests : GameTest
     {
         SaveData save = SaveDataManager.GetSaveData();
         save.totalScore = 950u;
-        MainInfo info = Game(5);
-        Assert.Equal(10u + 13u + 16u + 19u + 22u, info.Score);
+        MainInfo info = Game(7);
+        Assert.Equal(10u + 13u + 16u + 19u + 22u + 25u + 28u, info.Score);
 
         info.AddTotalScore();
-        Assert.Equal(950u + 80u, save.totalScore);
+        Assert.Equal(950u + 133u, save.totalScore);
         Assert.True(save.GetAchievement(13));
         Assert.False(save.GetAchievement(14));
 
-        Assert.False(save.GetAchievement(25));
         Assert.True(info.CheckMaxScore());
-        Assert.False(save.GetAchievement(25));
-        Assert.Equal(80u, save.GetScore(0));
+        Assert.True(save.GetAchievement(25));
+        Assert.False(save.GetAchievement(26));
+        Assert.Equal(133u, save.maxScore);
+        Assert.Equal(133u, save.GetScore(0));
         Assert.False(info.CheckMaxScore());
     }
 
