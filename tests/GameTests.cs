@@ -251,7 +251,7 @@ public class GameTests : GameTest
         StartGame();
         TimeOut();
         Host.Click("bottom/back");
-        Assert.True(Until(() => Log[^1] == "scene: Title" || Log.Contains("scene: Title") && Log.LastIndexOf("scene: Title") > Log.LastIndexOf("scene: Main"), 2));
+        Assert.True(Until(() => Log.LastIndexOf("scene: Title") > Log.LastIndexOf("scene: Main"), 2));
     }
 
     [Fact]
