@@ -34,7 +34,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public override bool Equals(object o) { return o is Object ob ? this == ob : (o == null && m_Destroyed); }
         public override int GetHashCode() { return RuntimeHelpers.GetHashCode(this); }
-        public override string ToString() { return name; }
 
         public static T Instantiate<T>(T original) where T : Object { return Instantiate(original, null, false); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return Instantiate(original, parent, false); }
