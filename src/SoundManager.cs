@@ -1,7 +1,7 @@
 /*
  * Persistent singleton that fronts one SE player and one BGM player on the same object through
- * static calls. Awake keeps it across scene loads, caches both players and applies the saved
- * volume to both, so the volume is right for whoever asks first.
+ * static calls. Awake keeps it across scene loads and caches both players, and Start applies the
+ * saved volume to both.
  */
 using UnityEngine;
 
@@ -18,7 +18,12 @@ public class SoundManager : Singleton<SoundManager>
 		DontDestroyOnLoad();
 		m_SEPlayer = gameObject.GetComponent<SoundSEPlayer>();
 		m_BGMPlayer = gameObject.GetComponent<SoundBGMPlayer>();
+	}
 
+	/*! @brief 処理開始
+	*/
+	private void Start()
+	{
 		SaveData save = SaveDataManager.GetSaveData ();
 		SetVolume (save.volume);
 	}

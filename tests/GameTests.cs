@@ -159,7 +159,7 @@ public class GameTests : GameTest
         Host.Tap();
         Host.Tap();
         Assert.Equal(100u + 130u + 160u, Info.Score);
-        Assert.True(Until(() => Host.Find("CarManager").GetComponentsInChildren<Rigidbody>().Count(r => r.name.StartsWith("car29_parts_")) >= 9, 5));
+        Assert.True(Until(() => Host.Find("CarManager").GetComponentsInChildren<Rigidbody>().Count(r => r.name.StartsWith("car29_parts_")) == 10, 5));
         Assert.True(Until(() => limo.GetComponentsInChildren<Transform>().Any(t => t.name == "Driver"), 5));
         Assert.True(Until(() => !InZone()));
         Host.Tap();
@@ -292,5 +292,21 @@ public class GameTests : GameTest
         Host.Wait(0.6f);
         Assert.Null(Host.Find("msgwindow"));
         Assert.Null(Host.Find("RMCSubmit/RMCSubmitLayout/submit"));
+    }
+
+    [Fact]
+    public void J27_RefusedScoreSaysSoClosesWithoutAnAdAndKeepsTheSubmitButton()
+    {
+        StartGame();
+        TimeOut();
+        RMCManager.getInstance().init();
+        Host.Click("RMCSubmit/RMCSubmitLayout/submit");
+        Assert.Contains("rmc: score refused", Log);
+        Assert.Equal("Your score could not be registered", TextAt("msgwindow/null/window/Text"));
+        Host.Click("window/Button01");
+        Host.Wait(0.6f);
+        Assert.Null(Host.Find("msgwindow"));
+        Assert.DoesNotContain("ad: shown default", Log);
+        Assert.NotNull(Host.Find("RMCSubmit/RMCSubmitLayout/submit"));
     }
 }

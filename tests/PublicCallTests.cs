@@ -65,13 +65,14 @@ public class PublicCallTests : GameTest
         {
             new UISetupPathValue { path = "null/ok", value = "yes", enable = true },
             new UISetupPathValue { path = "gone", value = "old", enable = true },
+            new UISetupPathValue { path = "help", value = "info", enable = false },
         };
         setup.Setup();
 
         Assert.Equal("UI_Layout", holder.name);
         Assert.Equal(Vector2.one, holder.GetComponent<RectTransform>().anchorMax);
         var buttons = holder.GetComponent<UISetupElementButton>().pathValue;
-        Assert.Equal(new[] { "null/ok=yes", "help=ok" }, buttons.Select(p => p.path + "=" + p.value));
+        Assert.Equal(new[] { "null/ok=yes=True", "help=info=False" }, buttons.Select(p => p.path + "=" + p.value + "=" + p.enable));
         var texts = holder.GetComponent<UISetupElementText>().pathValue;
         Assert.Equal(new[] { "null/ok/Text", "title" }, texts.Select(p => p.path));
         Assert.All(texts, p => Assert.Equal("COMMON_DUMMY", p.value));

@@ -19,6 +19,14 @@ public class ToolTests : GameTest
         Assert.NotNull(Host.Find("CarViewerMain/car01_body"));
         Host.Wait(0.1f);
         Assert.Equal("150 cm", TextAt("Canvas/Text"));
+
+        Object.FindObjectOfType<CarViewerMain>().carID = 13;
+        Host.Find("CarViewerMain/Target").transform.position = new Vector3(-0.5f, 0, 0);
+        Host.Click("create");
+        Host.Wait(0.1f);
+        Assert.Null(Host.Find("CarViewerMain/car01_body"));
+        Assert.NotNull(Host.Find("CarViewerMain/car13_body"));
+        Assert.Equal("-50 cm", TextAt("Canvas/Text"));
     }
 
     [Fact]
