@@ -100,6 +100,9 @@ namespace UnityEngine
                 if (image != null && image.enabled && image.sprite != null) sb.Append(" sprite=").Append(image.sprite.name);
                 Animator anim = go.GetComponent<Animator>();
                 if (anim != null && anim.state != "") sb.Append(" anim=").Append(anim.state);
+                if (go.transform.localScale.x != 1.0f) sb.AppendFormat(" scale={0:F2}", go.transform.localScale.x);
+                Canvas canvas = go.GetComponent<Canvas>();
+                if (canvas != null && canvas.sortingOrder != 0) sb.Append(" order=").Append(canvas.sortingOrder);
                 if (go.GetComponent<Button>() != null) sb.Append(" [button]");
                 sb.AppendLine();
             }
