@@ -93,7 +93,7 @@ public class AnimalManager : MonoBehaviour {
 	{
         AnimalControl.eAnimalType type = AnimalControl.eAnimalType.Buffalo;
 
-        if (score >= 10000u && Random.Range(0, 1) == 0)
+        if (score >= 10000u && Random.Range(0, 2) == 0)
         {
             type = AnimalControl.eAnimalType.Buffalo_red;
         }
@@ -117,7 +117,7 @@ public class AnimalManager : MonoBehaviour {
     /// </summary>
     public void UpdateAnimal(float x)
     {
-        for (int i = 0; i < m_AnimalList.Count; i++)
+        for (int i = m_AnimalList.Count - 1; i >= 0; --i)
         {
             if (m_AnimalList[i].Lost(x))
             {

@@ -68,7 +68,7 @@ public class CarControl : MonoBehaviour
 		{
 			m_SpeedRate = spdRate;
 		}
-		m_Speed			= CarManager.CalcSpeed(spdRate) * carMast.speedScale * 0.01f;
+		m_Speed			= CarManager.CalcSpeed(m_SpeedRate) * carMast.speedScale * 0.01f;
 		m_CurrSpeed		= m_Speed;
 		m_WheelRadius	= carMast.wheelRadius;
 		m_CarWheel		= Util.Instantiate(MasterDBManager.GetCarModelResourceWheel(carID), transform);

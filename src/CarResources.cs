@@ -21,10 +21,10 @@ public static class CarResources
 				continue;
 			}
 
-			m_ResourceCache.Add(carMast.fileNameNormalBody, Resources.Load<GameObject>( string.Format( "Car/{0}", carMast.fileNameNormalBody) ) );
-			m_ResourceCache.Add(carMast.fileNameOpenBody, Resources.Load<GameObject>(string.Format("Car/{0}", carMast.fileNameOpenBody)));
-			m_ResourceCache.Add(carMast.fileNameWheel, Resources.Load<GameObject>(string.Format("Car/{0}", carMast.fileNameWheel)));
-			m_ResourceCache.Add(carMast.fileNameOpenParts001, Resources.Load<GameObject>(string.Format("Car/{0}", carMast.fileNameOpenParts001)));
+			m_ResourceCache[carMast.fileNameNormalBody] = Resources.Load<GameObject>( string.Format( "Car/{0}", carMast.fileNameNormalBody) );
+			m_ResourceCache[carMast.fileNameOpenBody] = Resources.Load<GameObject>(string.Format("Car/{0}", carMast.fileNameOpenBody));
+			m_ResourceCache[carMast.fileNameWheel] = Resources.Load<GameObject>(string.Format("Car/{0}", carMast.fileNameWheel));
+			m_ResourceCache[carMast.fileNameOpenParts001] = Resources.Load<GameObject>(string.Format("Car/{0}", carMast.fileNameOpenParts001));
 		}
 	}
 

@@ -58,7 +58,7 @@ public class MainUIAchieve : MonoBehaviour
 
             m_Count.text = string.Format( "{0,4}/{1,4}", Mathf.Clamp( count, 0, mast.count ), mast.count );
 
-			m_Gauge.sizeDelta = new Vector2( GAUGE_RANGE * count / mast.count, m_Gauge.sizeDelta.y );
+			m_Gauge.sizeDelta = new Vector2( GAUGE_RANGE * Mathf.Clamp( count, 0, mast.count ) / mast.count, m_Gauge.sizeDelta.y );
         }
         return;
     }

@@ -18,6 +18,7 @@ public class MelletiaRMCLibrary : Singleton<MelletiaRMCLibrary>
 	private string GetURLScheme()
 	{
 		string str = string.Empty;
+		if (Application.isEditor) { return str; }
 		using (AndroidJavaClass ajc = new AndroidJavaClass("com.example.unityplugin.UnityActivity"))
 		{
 			str = ajc.CallStatic<string>("getURLScheme");
@@ -73,7 +74,7 @@ public class MelletiaRMCLibrary : Singleton<MelletiaRMCLibrary>
 		return ReportScore(score);
 	}
 
-	private static bool ReportScore(uint score)
+	private static bool ReportScore(uint score, int retry = 3)
 	{
 		int rmc_app_score = RMCManager.getInstance().rmc_app_score(MelletiaRMCLibrary.JALNEREL_URL, MelletiaRMCLibrary.APP_ID, score.ToString());
 		bool result = false;
@@ -89,7 +90,8 @@ public class MelletiaRMCLibrary : Singleton<MelletiaRMCLibrary>
 			OpenMessageWindowScoreFailed();
 			break;
 		case 90:
-			result = ReportScore(score);
+			if (retry > 0) { result = ReportScore(score, retry - 1); }
+			else { OpenMessageWindowScoreFailed(); }
 			break;
 		case 99:
 			OpenMessageWindowScoreFailed();

@@ -30,6 +30,7 @@ public class MelletiaRMCUIMessageWindow : MonoBehaviour
 
 	public void Open(string msg, string btnYes, string btnNo, UnityAction<bool> callback)
 	{
+		StopAllCoroutines();
 		m_TextMsg.text = msg;
 		m_TextBtnYes.text = btnYes;
 		m_TextBtnNo.text = btnNo;

@@ -499,8 +499,8 @@ public class SaveDataManager : Singleton<SaveDataManager>
 
     private static void Encrypto(out byte [] data , out byte [] salt,out byte [] iv,string json)
     {
-        var aesManaged = CreateAesManaged();
-        var deriveBytes = new Rfc2898DeriveBytes(key,16, 1000);
+        using var aesManaged = CreateAesManaged();
+        using var deriveBytes = new Rfc2898DeriveBytes(key,16, 1000);
         aesManaged.Key = deriveBytes.GetBytes(16);
         aesManaged.GenerateIV();
         iv = aesManaged.IV;
@@ -521,8 +521,8 @@ public class SaveDataManager : Singleton<SaveDataManager>
 
     private static void  Decrypto(byte[] data,byte [] salt,byte [] iv,out string json)
     {
-        var aesManaged = CreateAesManaged();
-        var deriveBytes = new Rfc2898DeriveBytes(key, salt, 1000);
+        using var aesManaged = CreateAesManaged();
+        using var deriveBytes = new Rfc2898DeriveBytes(key, salt, 1000);
         aesManaged.Key = deriveBytes.GetBytes(16);
         aesManaged.IV = iv;
         using (var t = aesManaged.CreateDecryptor())

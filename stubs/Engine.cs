@@ -95,7 +95,7 @@ namespace UnityEngine
                 if (b.m_Started && Live(b)) Call(b, "Update");
             foreach (var r in s_Routines.ToList())
             {
-                s_Routines.Remove(r);
+                if (!s_Routines.Remove(r)) continue;
                 if (Live(r.owner) && Time.time >= r.until) Step(r.owner, r.routine);
                 else if (!r.owner.m_Destroyed) s_Routines.Add(r);
             }
@@ -104,6 +104,7 @@ namespace UnityEngine
         }
 
         internal static void StartCoroutine(MonoBehaviour owner, IEnumerator routine) { Step(owner, routine); }
+        internal static void StopCoroutines(MonoBehaviour owner) { s_Routines.RemoveAll(r => r.owner == owner); }
 
         static void Step(MonoBehaviour owner, IEnumerator routine)
         {

@@ -181,6 +181,8 @@ namespace UnityEngine
             Engine.StartCoroutine(this, routine);
             return new Coroutine();
         }
+
+        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
     }
 
     public class Transform : Component, IEnumerable

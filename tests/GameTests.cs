@@ -143,6 +143,12 @@ public class GameTests : GameTest
         Host.Wait(1.4f);
         Assert.True(Camera.main.transform.position.x < -6.0f);
         Assert.Equal("result_buffalo", Host.Find("ResultBuffalo/null/Image").GetComponent<UnityEngine.UI.Image>().sprite.name);
+
+        var animals = Host.Find("AnimalManager");
+        for (int i = 0; i < 20; i++) animals.GetComponent<AnimalManager>().CreateCar(60.0f, 10000u);
+        var types = animals.GetComponentsInChildren<AnimalControl>().TakeLast(20).Select(a => a.AnimalType).ToList();
+        Assert.Contains(AnimalControl.eAnimalType.Buffalo, types);
+        Assert.Contains(AnimalControl.eAnimalType.Buffalo_red, types);
     }
 
     [Fact]
@@ -150,8 +156,9 @@ public class GameTests : GameTest
     {
         StartGame();
         var manager = Host.Find("CarManager").GetComponent<CarManager>();
-        manager.CreateLimousineCar(30.0f, 0u, 9999u);
+        manager.CreateLimousineCar(30.0f, 9999u, 9999u);
         LimousineControl limo = Host.Find("CarManager").GetComponentInChildren<LimousineControl>();
+        Assert.Equal(CarManager.CalcSpeed(0.0f) * 0.4f, limo.GetCurrentSpeed(), 3);
         Assert.True(Until(() => limo.Collision(0.0f) && !limo.HitCrazy(0.0f)));
         Host.Tap();
         Assert.Equal(100u, Info.Score);
@@ -308,5 +315,10 @@ public class GameTests : GameTest
         Assert.Null(Host.Find("msgwindow"));
         Assert.DoesNotContain("ad: shown default", Log);
         Assert.NotNull(Host.Find("RMCSubmit/RMCSubmitLayout/submit"));
+        Host.Click("RMCSubmit/RMCSubmitLayout/submit");
+        Host.Click("window/Button01");
+        Host.Click("RMCSubmit/RMCSubmitLayout/submit");
+        Host.Wait(0.6f);
+        Assert.NotNull(Host.Find("msgwindow"));
     }
 }

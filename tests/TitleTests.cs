@@ -16,6 +16,11 @@ public class TitleTests : GameTest
         Assert.Contains("sound: play bgm_title volume 1", Log);
         Assert.Equal("LIMOUSI", MasterDBManager.GetCarMast(29).type);
         Assert.NotNull(Host.Find("null_RT/start"));
+
+        CarMast second = MasterDBManager.GetCarMast(2);
+        second.fileNameWheel = MasterDBManager.GetCarMast(1).fileNameWheel;
+        CarResources.PreloadAll();
+        Assert.NotNull(CarResources.Load(second.fileNameWheel));
     }
 
     [Fact]
