@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using RMC.Advertisements;
+using UnityEngine.Advertisements;
 
 public class MainUIAchieve : MonoBehaviour
 {

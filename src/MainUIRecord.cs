@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using RMC.Advertisements;
+using UnityEngine.Advertisements;
 
 public class MainUIRecord : MonoBehaviour
 {

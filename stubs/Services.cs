@@ -1,7 +1,7 @@
 // Stand-ins for the outside services the scripts call: the sign-in and leaderboard service (Social,
 // GooglePlayGames.PlayGamesPlatform), the ads service (UnityEngine.Advertisements), the RMC plugin and its
-// server (RMCManager, namespace RMC.Advertisements) and the Android bridge (AndroidJavaClass). None is
-// rebuilt: sign-in succeeds once activated, ads are always ready and finish, RMC answers from its arguments.
+// server (RMCManager) and the Android bridge (AndroidJavaClass). None is rebuilt: sign-in succeeds once
+// activated, ads are always ready and finish, RMC answers from its arguments.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -81,12 +81,6 @@ namespace UnityEngine.Advertisements
             if (options != null && options.resultCallback != null) options.resultCallback(ShowResult.Finished);
         }
     }
-}
-
-namespace RMC.Advertisements
-{
-    /// The RMC plugin's ad namespace; the scripts import it and call nothing in it.
-    public static class RMCAdvertisement { }
 }
 
 /// The RMC plugin and its server: an app is registered once init names a server, an app id and a version;
