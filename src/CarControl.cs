@@ -59,7 +59,7 @@ public class CarControl : MonoBehaviour
 		m_CarID = carID;
 
 		CarMast carMast = MasterDBManager.GetCarMast(carID);
-		if (carMast.type == "LIMOUSI")
+		if (carMast.type == GameDefain.CAR_TYPE_LIMOUSI)
 		{
 			//リムジンはゆっくり動く
 			m_SpeedRate = 0;

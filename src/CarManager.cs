@@ -147,7 +147,7 @@ public class CarManager : MonoBehaviour {
 
                 CarMast carMast = MasterDBManager.GetCarMast(carControl.GetID());
 
-                if (carMast.type == "LIMOUSI")
+                if (carMast.type == GameDefain.CAR_TYPE_LIMOUSI)
                 {
                     m_LimousineList.Add(m_CarList[i]);
                 }

@@ -16,7 +16,7 @@ public static class CarResources
 
 		foreach (CarMast carMast in carMastList)
 		{
-			if (carMast.type == "LIMOUSI")
+			if (carMast.type == GameDefain.CAR_TYPE_LIMOUSI)
 			{
 				continue;
 			}

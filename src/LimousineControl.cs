@@ -71,7 +71,7 @@ public class LimousineControl : CarControl
 		}
 
         CollisionInfo collisionInfo = GetOpneCollisionInfo();
-        float subtract = (Mathf.Abs(collisionInfo.m_Max) + Mathf.Abs(collisionInfo.m_Min)) / 10;
+        float subtract = (Mathf.Abs(collisionInfo.m_Max) + Mathf.Abs(collisionInfo.m_Min)) / LimousineRoof;
         for (int i = 0; i < LimousineRoof; i++)
         {
             if (m_Roof[i].m_Roof != null)

@@ -165,7 +165,7 @@ public class GameScore{
 	{
 		CarMast carmast = MasterDBManager.GetCarMast(car.GetID());
 		uint flg = car.GetCrazyOpen() ? 1u:0u;
-		uint type = carmast.type == "LIMOUSI" ? 1u:0u;
+		uint type = carmast.type == GameDefain.CAR_TYPE_LIMOUSI ? 1u:0u;
 
 		AddScore(flg,type);
 	}
@@ -244,9 +244,9 @@ private void AddScore(uint flg,uint type)
 
 	private uint CheckScoreLimit(uint score)
 	{
-		if(score > 4000000000)
+		if(score > GameDefain.SCORE_LIMIT)
 		{
-			score = 4000000000;
+			score = GameDefain.SCORE_LIMIT;
 		}
 
 		return score;
@@ -439,13 +439,13 @@ public class MainInfo {
 		SaveData saveData = SaveDataManager.GetSaveData();
 		uint score = saveData.totalScore;
 
-		if(4000000000 - score > Score)
+		if(GameDefain.SCORE_LIMIT - score > Score)
 		{
 			score += Score;
 		}
 		else
 		{
-			score = 4000000000;
+			score = GameDefain.SCORE_LIMIT;
 		}
 
 		List<AchievementMast> list = MasterDBManager.GetAllTotalScoreAchieveMast();

@@ -282,7 +282,7 @@ public class MainManager : Singleton<MainManager>
 
                                     if ( limousine != null )
                                     {
-                                        m_MainInfo.AddSecCombo( 2.6f );
+                                        m_MainInfo.AddSecCombo( MainInfo.ADD_SEC_HIT );
 
                                         //!< スコア加算.
                                         AddScore(limousine);
@@ -458,7 +458,7 @@ public class MainManager : Singleton<MainManager>
 
         //!< リムジンか判定.
         CarMast mast = MasterDBManager.GetCarMast( car.GetID() );
-        if ( mast.type == "LIMOUSI" )
+        if ( mast.type == GameDefain.CAR_TYPE_LIMOUSI )
         {   //! リムジン.
             m_CharControl.CutAnima2();
             m_LimousineCutFlg   = true;

@@ -80,8 +80,8 @@ public class MainUIRecordMain : MonoBehaviour
 		SetRecordData();
 
 		//アチーブスクロールデータ設定
-		m_Achievements = new GameObject[ 157 ];
-		for(int i = 0; i < 157; i++ )
+		m_Achievements = new GameObject[ GameDefain.ACHIEVE_NUM ];
+		for(int i = 0; i < GameDefain.ACHIEVE_NUM; i++ )
 		{
 			m_Achievements[ i ] = Util.Instantiate( m_AchievePref, m_AchieveLink.gameObject.transform );
 			MainUIAchieve achieve = m_Achievements[ i ].AddComponentOnce<MainUIAchieve>();
@@ -89,8 +89,8 @@ public class MainUIRecordMain : MonoBehaviour
 		}
 
 		//ランキングスクロールデータ設定
-		m_Ranking = new GameObject[ 10 ];
-		for(int i = 0; i < 10; i++ )
+		m_Ranking = new GameObject[ GameDefain.SCORE_RANKING_MAX ];
+		for(int i = 0; i < GameDefain.SCORE_RANKING_MAX; i++ )
 		{
 			m_Ranking[ i ] = Util.Instantiate( m_RankingPref, m_AchieveLink.gameObject.transform );
 			MainUIRecordRanking ranking = m_Ranking[ i ].AddComponentOnce<MainUIRecordRanking>();
@@ -160,7 +160,7 @@ public class MainUIRecordMain : MonoBehaviour
 	//--------------------------------------------------------------------------
 	private void SetAchieveActive( bool flg )
 	{
-		for(int i = 0; i < 157; i++ )
+		for(int i = 0; i < GameDefain.ACHIEVE_NUM; i++ )
 		{
 			m_Achievements[ i ].SetActive( flg );
 		}
@@ -169,7 +169,7 @@ public class MainUIRecordMain : MonoBehaviour
 	//--------------------------------------------------------------------------
 	private void SetRankingActive( bool flg )
 	{
-		for(int i = 0; i < 10; i++ )
+		for(int i = 0; i < GameDefain.SCORE_RANKING_MAX; i++ )
 		{
 			m_Ranking[ i ].SetActive( flg );
 		}

@@ -148,7 +148,7 @@ public class MasterDBManager : Singleton<MasterDBManager>
 	{
 		CarMast data = GetCarMast(id);
 		if (data == null){return null;}
-		if (data.type != "LIMOUSI"){return null;}
+		if (data.type != GameDefain.CAR_TYPE_LIMOUSI){return null;}
 		return Resources.Load<GameObject>(string.Format("Car/{0}_{1:D2}", data.fileNameOpenParts001, num));
 	}
 

@@ -12,7 +12,7 @@ public class PlayerInfo
         m_ScoreRankingInfo  = new PlayerScoreInfo();
         m_TrackRecordInfo = new PlayerTrackRecordInfo();
         SaveData saveData = SaveDataManager.GetSaveData();
-        for(int i = 0; i < 10; i++)
+        for(int i = 0; i < GameDefain.SCORE_RANKING_MAX; i++)
         {
             m_ScoreRankingInfo.m_Score[i] = saveData.GetScore(i);
         }
@@ -67,8 +67,8 @@ public class PlayerScoreInfo
     /// </summary>
     public PlayerScoreInfo()
     {
-        m_Score = new uint[10];
-        m_Date = new string[10];
+        m_Score = new uint[GameDefain.SCORE_RANKING_MAX];
+        m_Date = new string[GameDefain.SCORE_RANKING_MAX];
     }
 }
 
