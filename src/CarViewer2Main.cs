@@ -87,7 +87,7 @@ public class CarViewer2Main : MonoBehaviour
         }
         Vector3 pos = new Vector3(0, 1.5f, 0);
         Quaternion rot = Quaternion.Euler(new Vector3(8, 230, 15));
-        m_CarObj = Instantiate(m_List[m_Color], pos, rot) as GameObject;
+        m_CarObj = Instantiate(m_List[m_Color], pos, rot);
     }
 
 }

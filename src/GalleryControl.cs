@@ -14,15 +14,15 @@ public class GalleryControl : MonoBehaviour {
 	void Awake () {
 		m_Gallery = new List<GameObject>();
 		int r = Random.Range(0, m_GalleryPrefs.Length);
-		GameObject item0 = (GameObject)Util.Instantiate(m_GalleryPrefs[r], new Vector3(4.11f, 0.0f, 3.74f), Quaternion.identity, transform);
+		GameObject item0 = Util.Instantiate(m_GalleryPrefs[r], new Vector3(4.11f, 0.0f, 3.74f), Quaternion.identity, transform);
 		m_Gallery.Add(item0);
 
 		r = Random.Range(0, m_GalleryPrefs.Length);
-		GameObject item1 = (GameObject)Util.Instantiate(m_GalleryPrefs[r], new Vector3(-2.24f, 0.0f, 3.74f), Quaternion.identity, transform);
+		GameObject item1 = Util.Instantiate(m_GalleryPrefs[r], new Vector3(-2.24f, 0.0f, 3.74f), Quaternion.identity, transform);
 		m_Gallery.Add(item1);
 
 		r = Random.Range(0, m_GalleryPrefs.Length);
-		GameObject item2 = (GameObject)Util.Instantiate(m_GalleryPrefs[r], new Vector3(-3.81f, 0.0f, 3.74f), Quaternion.identity, transform);
+		GameObject item2 = Util.Instantiate(m_GalleryPrefs[r], new Vector3(-3.81f, 0.0f, 3.74f), Quaternion.identity, transform);
 		m_Gallery.Add(item2);
 	}
 
@@ -30,7 +30,7 @@ public class GalleryControl : MonoBehaviour {
 		int r = Random.Range(0, m_GalleryPrefs.Length);
 		float x = Random.Range(MIN_GALLERY_POS_X,MAX_GALLERY_POS_X);
 		float z = MIN_GALLERY_POS_Z + Random.Range(-0.01f,0.01f);
-		GameObject item0 = (GameObject)Util.Instantiate(m_GalleryPrefs[r], new Vector3(x, 0.0f, z), Quaternion.identity, transform);
+		GameObject item0 = Util.Instantiate(m_GalleryPrefs[r], new Vector3(x, 0.0f, z), Quaternion.identity, transform);
 		m_Gallery.Add(item0);
 	}
 }

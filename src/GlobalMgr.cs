@@ -36,7 +36,7 @@ public class GlobalMgr: Singleton<GlobalMgr>
 		int seed = (int)(m_keyCount ^ m_XorKey) + 1;
 		System.Random r = new System.Random(seed);
 		r.NextBytes(buffer);
-		m_keyCount = (uint)((long)m_keyCount ^ (long)m_XorKey ) + 1;
+		m_keyCount = (m_keyCount ^ (uint)m_XorKey) + 1;
 		m_keyCount ^= (uint)m_XorKey;
 		return System.BitConverter.ToInt32(buffer, 0);
 	}

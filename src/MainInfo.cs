@@ -139,12 +139,12 @@ public class GameScore{
 	}
 
 	private uint _Score{
-		get{return (uint)(m_Scroe ^ (uint)m_EncryptionKey);}
-		set{m_Scroe = (uint)(value ^ (uint)m_EncryptionKey);}
+		get{return m_Scroe ^ (uint)m_EncryptionKey;}
+		set{m_Scroe = value ^ (uint)m_EncryptionKey;}
 	}
 	private uint _Dummy{
-		get{return (uint)(m_DummyScroe ^ (uint)m_DummyEncryptionKey);}
-		set{m_DummyScroe = (uint)(value ^ (uint)m_DummyEncryptionKey);}
+		get{return m_DummyScroe ^ (uint)m_DummyEncryptionKey;}
+		set{m_DummyScroe = value ^ (uint)m_DummyEncryptionKey;}
 	}
 	private uint _Combo{
 		get{return m_Combo.Combo;}
@@ -155,8 +155,8 @@ public class GameScore{
 		set{m_Combo.MaxCombo = value;}
 	}
 	private uint _OpenCar{
-		get{return (uint)(m_OpenCar ^ (uint)m_OpenCarEncryptionKey);}
-		set{m_OpenCar = (uint)(value ^ (uint)m_OpenCarEncryptionKey);}
+		get{return m_OpenCar ^ (uint)m_OpenCarEncryptionKey;}
+		set{m_OpenCar = value ^ (uint)m_OpenCarEncryptionKey;}
 	}
 
 

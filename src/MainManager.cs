@@ -443,7 +443,7 @@ public class MainManager : Singleton<MainManager>
         //!< ギャラリー演出.
         if ( ( m_MainInfo.ComboCont % 6 ) == 0 )
         {   //!< Combo数が6の倍数になったとき
-            for ( int ii = 0; ii < (int)( m_MainInfo.ComboCont / 5 ); ii++ )
+            for ( int ii = 0; ii < m_MainInfo.ComboCont / 5; ii++ )
             {   //!< ギャラリーを増やす
                 m_GalleryControl.Create();
             }

@@ -177,7 +177,7 @@ public class MainUIResult : MonoBehaviour
 	private void OnClickRMCSubmit(string value)
 	{
 		SoundManager.PlaySE("SE_SWITCH");
-		bool success = MelletiaRMCLibrary.RequestScore((uint)m_MainInfo.Score);
+		bool success = MelletiaRMCLibrary.RequestScore(m_MainInfo.Score);
 		if(success)
 		{
 			m_UIRMCSubmit.gameObject.SetActive(false);
