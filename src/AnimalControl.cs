@@ -40,9 +40,7 @@ public class AnimalControl : MonoBehaviour
 
     public bool Lost(float x)
     {
-        bool flg = this.transform.position.x < x - 1f;
-        
-        return flg;
+        return this.transform.position.x < x - 1f;
     }
 
     public bool MissCheck( float x)
@@ -57,9 +55,7 @@ public class AnimalControl : MonoBehaviour
 
     public bool Hit( float x)
     {
-        var tmp = this.transform.position.x - 3f;
-        var tmp2 = m_PrevPosition.x + 1.0f;
-        bool flg = (tmp <= x) && (tmp2 >= x);
+        bool flg = (this.transform.position.x - 3f <= x) && (m_PrevPosition.x + 1.0f >= x);
         if (flg)
         {
             m_Animator.Play("atk", 0, 0f);
@@ -159,8 +155,7 @@ public class AnimalManager : MonoBehaviour {
 		{
 			if ( m_AnimalList[i].Hit(x) )
 			{
-                AnimalControl animeControl = m_AnimalList[i];
-                return animeControl;
+                return m_AnimalList[i];
             }
 		}
 		return null;

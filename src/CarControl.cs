@@ -144,8 +144,7 @@ public class CarControl : MonoBehaviour
 
 	public bool Lost(float x)
 	{
-		bool ret = transform.position.x + m_CarCollisionInfo.m_Max * 4.0f < x;
-		return ret;
+		return transform.position.x + m_CarCollisionInfo.m_Max * 4.0f < x;
 	}
 
 	public virtual bool Hit(float x)
@@ -160,8 +159,7 @@ public class CarControl : MonoBehaviour
 		{
 			return true;
 		}
-		bool ret = Collision(x);
-		return ret;
+		return Collision(x);
 	}
 
 	public bool Collision(float x)

@@ -178,9 +178,7 @@ public class CarManager : MonoBehaviour {
 		{
 			if ( m_LimousineList[i].Collision( x ) )
 			{
-                CarControl carControl = m_LimousineList[i];
-
-                return carControl;
+                return m_LimousineList[i];
             }
 		}
 

@@ -220,8 +220,7 @@ private void AddScore(uint flg,uint type)
 		uint f = flg !=0 ? 10u:1u;
 		uint t = type !=0 ? 10u:1u;
 
-		uint score = f*t*bonus;
-		return score;
+		return f*t*bonus;
 	}
 
 	public void AddCombo()

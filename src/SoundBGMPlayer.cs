@@ -44,7 +44,7 @@ public class SoundBGMPlayer : MonoBehaviour
 		}
 
 		string seName = MasterDBManager.GetSoundBGMFileName (tag);
-		m_NextClip = Resources.Load("Sound/BGM/" + string.Format("{0}", seName)) as AudioClip;
+		m_NextClip = Resources.Load("Sound/BGM/" + seName) as AudioClip;
 		if (Play_ (m_NextClip)){
 		} else if (m_Timer.IsEnd ()) {
 			m_Timer.Init (FADE_SEC);

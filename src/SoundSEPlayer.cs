@@ -28,7 +28,7 @@ public class SoundSEPlayer : MonoBehaviour
 	public void Play(string tag)
 	{
 		string seName = MasterDBManager.GetSoundSEFileName (tag);
-		AudioClip clip = Resources.Load ("Sound/SE/" + string.Format("{0}", seName)) as AudioClip;
+		AudioClip clip = Resources.Load ("Sound/SE/" + seName) as AudioClip;
 
 		//同じサウンドを鳴らしている場合は上書き
 		for(int i = 0; i < SRC_NUM; ++i) {
@@ -63,7 +63,7 @@ public class SoundSEPlayer : MonoBehaviour
 	public void PlayOneShot(string tag)
 	{
 		string seName = MasterDBManager.GetSoundSEFileName (tag);
-		AudioClip clip = Resources.Load ("Sound/SE/" + string.Format("{0}", seName)) as AudioClip;
+		AudioClip clip = Resources.Load ("Sound/SE/" + seName) as AudioClip;
 
 		// PlayOneShot layers sounds on this one source without taking a pool slot, and volume
 		// scales each shot.

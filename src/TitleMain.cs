@@ -155,8 +155,7 @@ public class TitleMain : MonoBehaviour
 		}
 		else if (value == "shop") {
 			SoundManager.PlaySE ("SE_SWITCH");
-			var ui = Util.Instantiate (prefUIShop, panelObj.transform);
-			m_UIShop = ui;
+			m_UIShop = Util.Instantiate (prefUIShop, panelObj.transform);
 
 		}
         else if (value == "ranking") {

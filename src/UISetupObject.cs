@@ -203,8 +203,7 @@ public class UISetupObject : MonoBehaviour
 		GameObject uiObj = Util.Instantiate (prefUI, transform);
 
 		// 不足分追加
-		TextTag textDefTag = TextTag.COMMON_DUMMY;
-		InitUISetupElement<Text, UISetupElementText>(uiObj.transform, string.Empty, textPV, textDefTag.ToString());
+		InitUISetupElement<Text, UISetupElementText>(uiObj.transform, string.Empty, textPV, TextTag.COMMON_DUMMY.ToString());
 		InitUISetupElement<Button, UISetupElementButton>(uiObj.transform, string.Empty, buttonPV, "ok");
 
 		// DestroyImmediate removes the temporary copy at once, whereas Destroy would wait until
