@@ -1,9 +1,9 @@
 using UnityEngine;
 
 public class CollisionChecker {
-	public static bool Check(CollisionInfo m_Coll1,CollisionInfo m_Coll2){
-		float sa = m_Coll1.m_X-m_Coll2.m_X;
-		if(sa>m_Coll2.m_Min&&sa<m_Coll2.m_Max){
+	public static bool Check(CollisionInfo coll1,CollisionInfo coll2){
+		float diff = coll1.m_X-coll2.m_X;
+		if(diff>coll2.m_Min&&diff<coll2.m_Max){
 			return true;
 		}
 		return false;

@@ -60,9 +60,9 @@ public class GameScore{
 			Bonus
 		};
 
-		long E1;
-		long E2;
-		long E3;
+		long m_TypeEncryptionKey;
+		long m_FlgEncryptionKey;
+		long m_BonusEncryptionKey;
 
 		uint m_Type;
 		uint m_Flg;
@@ -70,22 +70,22 @@ public class GameScore{
 
 		public GameSocreBuffer()
 		{
-			E1 = GlobalMgr.GetKey();
-			E2 = GlobalMgr.GetKey();
-			E3 = GlobalMgr.GetKey();
+			m_TypeEncryptionKey = GlobalMgr.GetKey();
+			m_FlgEncryptionKey = GlobalMgr.GetKey();
+			m_BonusEncryptionKey = GlobalMgr.GetKey();
 		}
 
 		public uint Type{
-			get{return(m_Type ^ (uint)E1);}
-			set{m_Type = value^ (uint)E1;}
+			get{return(m_Type ^ (uint)m_TypeEncryptionKey);}
+			set{m_Type = value^ (uint)m_TypeEncryptionKey;}
 		}
 		public uint Flg{
-			get{return(m_Flg ^ (uint)E2);}
-			set{m_Flg = value^ (uint)E2;}
+			get{return(m_Flg ^ (uint)m_FlgEncryptionKey);}
+			set{m_Flg = value^ (uint)m_FlgEncryptionKey;}
 		}
 		public uint Bonus{
-			get{return(m_Bonus ^ (uint)E3);}
-			set{m_Bonus = value^ (uint)E3;}
+			get{return(m_Bonus ^ (uint)m_BonusEncryptionKey);}
+			set{m_Bonus = value^ (uint)m_BonusEncryptionKey;}
 		}
 		public void SetBuffer(uint type,uint flg,uint bonus)
 		{

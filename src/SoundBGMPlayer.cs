@@ -43,8 +43,8 @@ public class SoundBGMPlayer : MonoBehaviour
 			return false;
 		}
 
-		string seName = MasterDBManager.GetSoundBGMFileName (tag);
-		m_NextClip = Resources.Load("Sound/BGM/" + seName) as AudioClip;
+		string bgmName = MasterDBManager.GetSoundBGMFileName (tag);
+		m_NextClip = Resources.Load("Sound/BGM/" + bgmName) as AudioClip;
 		if (Play_ (m_NextClip)){
 		} else if (m_Timer.IsEnd ()) {
 			m_Timer.Init (FADE_SEC);
