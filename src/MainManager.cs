@@ -356,7 +356,7 @@ public class MainManager : Singleton<MainManager>
                 //!< ハイスコア表示更新.
                 LeaderboardUtil.ReportScore( m_MainInfo.Score );
 
-                SoundManager.StopBGM( 0.1f );
+                SoundManager.StopBGM( SoundBGMPlayer.FADE_SEC );
             }
             break;
 
@@ -523,7 +523,7 @@ public class MainManager : Singleton<MainManager>
         if ( value == "back" )
         {
             GameSceneManager.LoadSceneAsyncFade( GameSceneManager.GameSceneType.Title );
-            SoundManager.StopBGM( 0.1f );
+            SoundManager.StopBGM( SoundBGMPlayer.FADE_SEC );
         }
         else if ( value == "record" )
         {

@@ -53,7 +53,7 @@ public class SoundManager : Singleton<SoundManager>
 		sm.m_BGMPlayer.Play(tag);
 	}
 
-	public static void StopBGM(float sec = 0.1f)
+	public static void StopBGM(float sec = SoundBGMPlayer.FADE_SEC)
 	{
 		SoundManager sm = GetInstance();
 		sm.m_BGMPlayer.Stop(sec);

@@ -118,7 +118,7 @@ public class TitleMain : MonoBehaviour
 			() => {
 				MelletiaRMCLibrary.CloseBanner();
 				MelletiaRMCLibrary.SetCanvasOrder (1000);
-				SoundManager.StopBGM (0.1f);
+				SoundManager.StopBGM (SoundBGMPlayer.FADE_SEC);
 				GameSceneManager.LoadSceneAsyncFade (GameSceneManager.GameSceneType.Main);
 				GameSceneManager.SetLoadSceneAsyncFadeIn (false);
 			}));
